@@ -1,0 +1,112 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows one refill orb whose kind follows the portal picked in the previous scene.
+/// </summary>
+public class OrbManager : MonoBehaviour
+{
+    [SerializeField] private HealthManager healthManager;
+
+    [SerializeField] private WeaponManager weaponManager;
+
+    [SerializeField] private GameObject orb;
+
+    [SerializeField] private Material manaMat;
+    [SerializeField] private Material HPMat;
+
+    [SerializeField] private GameObject textMana;
+
+    [SerializeField] private GameObject textHP;
+
+    public bool isMana;
+
+    public AudioManager am;
+    void Awake()
+    {
+        // The static value survives the scene load, so this reads the choice made at the portal.
+        isMana = PortalManager.isManaChoosen;
+
+        // Needs a scene object named exactly "AM" that carries an AudioManager.
+        am = GameObject.Find("AM").GetComponent<AudioManager>();
+        
+        if(isMana)
+        {
+            orb.GetComponent<MeshRenderer>().material = manaMat;
+        }
+        else
+            orb.GetComponent<MeshRenderer>().material = HPMat;
+
+        // The orb stays hidden until the spawner calls LoadOrb after the last wave.
+        orb.SetActive(false);
+    }
+
+    public void LoadOrb()
+    {
+        if (isMana)
+        {
+            orb.GetComponent<MeshRenderer>().material = manaMat;
+        }
+        else
+            orb.GetComponent<MeshRenderer>().material = HPMat;
+        orb.SetActive(true);
+    }
+    private void OnTriggerEnter(Collider other)
+    {
+        if(other.tag == "Player")
+        {
+            Debug.Log("hit");
+            if (isMana)
+            {
+                textMana.SetActive(true);
+            }
+            else
+            {
+                textHP.SetActive(true);
+            }
+        }
+    }
+
+    private void OnTriggerStay(Collider other)
+    {
+        // Only the F check is guarded by this if, since the if has no braces.
+        if(other.tag == "Player")
+
+        if(Input.GetKeyDown(KeyCode.F))
+        {
+            if (isMana)
+            {
+                am.Play("Claim");
+                // A claim refills fully to 1, not by a fixed amount.
+                weaponManager.mana = 1;
+                textMana.SetActive(false);
+            }
+            else
+            {
+                am.Play("Claim");
+                healthManager.heath = 1;
+                textHP.SetActive(false);
+            } 
+             
+            orb.SetActive(false);
+            // Disabling the collider stops the orb from being claimed a second time.
+            GetComponent<SphereCollider>().enabled = false;
+
+                 
+        }
+    }
+
+    private void OnTriggerExit(Collider other)
+    {
+        if(other.tag == "Player")
+        {
+            if (isMana)
+            {
+                textMana.SetActive(false);
+            }
+            else
+            {
+                textHP.SetActive(false);
+            }
+        }
+    }
+}
