@@ -198,8 +198,9 @@ public class GameTests
         });
         var enemy = Enemies().Single();
         int hitPoints() => (int)typeof(PlayerNavmesh).GetField("hitPoints", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(enemy.GetComponent<PlayerNavmesh>());
+        Player.position = new Vector3(0, 0, 20);
         Run(10);
-        Assert.Equal(10 - 3.5f * 0.2f, enemy.transform.position.z, 3);
+        Assert.Equal(10 + 3.5f * 0.2f, enemy.transform.position.z, 3);
         enemy.transform.position = Player.position;
         Shoot();
         Assert.Equal((3, 0), (hitPoints(), Live(o => o.tag == "Arrow").Count));
@@ -207,6 +208,7 @@ public class GameTests
         Shoot();
         Assert.Equal((1, 0), (hitPoints(), Live(o => o.tag == "Bullet").Count));
         Arena.Set(Get<EnemySpawner>("Spawner"), "enemyPrefabs", new[] { Get("Enemy") });
+        Run(1, Alpha1);
         Shoot();
         Assert.Equal((false, 2, 1), (Engine.objects.Contains(enemy), Get<EnemySpawner>("Spawner").waveCount, Live(o => o.name == "DeathEffect2").Count));
         ClearWaves(1);
