@@ -20,6 +20,8 @@ public class OrbManager : MonoBehaviour
 
     public bool isMana;
 
+    bool playerInside;
+
     public AudioManager am;
     void Awake()
     {
@@ -55,6 +57,7 @@ public class OrbManager : MonoBehaviour
         if(other.tag == "Player")
         {
             Debug.Log("hit");
+            playerInside = true;
             if (isMana)
             {
                 textMana.SetActive(true);
@@ -66,10 +69,10 @@ public class OrbManager : MonoBehaviour
         }
     }
 
-    private void OnTriggerStay(Collider other)
+    private void Update()
     {
         // Only the F check is guarded by this if, since the if has no braces.
-        if(other.tag == "Player")
+        if(playerInside)
 
         if(Input.GetKeyDown(KeyCode.F))
         {
@@ -88,8 +91,9 @@ public class OrbManager : MonoBehaviour
             } 
              
             orb.SetActive(false);
-            // Disabling the collider stops the orb from being claimed a second time.
+            // Disabling the collider and clearing playerInside stop a second claim.
             GetComponent<SphereCollider>().enabled = false;
+            playerInside = false;
 
                  
         }
@@ -99,6 +103,7 @@ public class OrbManager : MonoBehaviour
     {
         if(other.tag == "Player")
         {
+            playerInside = false;
             if (isMana)
             {
                 textMana.SetActive(false);

@@ -26,7 +26,9 @@ public class PlayerNavmesh : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        // An arrow deals 1 hit and a bullet deals 2, and the projectile is always removed.
+        // Dead and waiting for Destroy: its death is counted once.
+        if (hitPoints <= 0) { return; }
+        // An arrow deals 1 hit and a bullet deals 2, and the projectile is removed.
         if (other.tag == "Arrow")
         {
             hitPoints -= 1;

@@ -18,6 +18,8 @@ public class PortalManager : MonoBehaviour
 
     [SerializeField] GameObject textHP;
 
+    bool playerInside;
+
     /// <summary>
     /// Both prompts start hidden and show only while the player stands in the trigger.
     /// </summary>
@@ -30,6 +32,7 @@ public class PortalManager : MonoBehaviour
     {
         if(other.tag == "Player")
         {
+            playerInside = true;
             if (IsMana)
             {
                 textMana.SetActive(true);
@@ -41,12 +44,10 @@ public class PortalManager : MonoBehaviour
         }
     }
 
-    private void OnTriggerStay(Collider other)
+    private void Update()
     {
-        if (other.tag == "Player")
+        if (playerInside)
         {
-            // GetKeyDown is read inside OnTriggerStay, which runs in step with physics, so some
-            // presses may be missed.
             if (Input.GetKeyDown(KeyCode.F)) 
             {
                 if(IsMana)
@@ -68,6 +69,7 @@ public class PortalManager : MonoBehaviour
     {
         if (other.tag == "Player")
         {
+            playerInside = false;
             if (IsMana)
             {
                 textMana.SetActive(false);

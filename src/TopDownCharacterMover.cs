@@ -55,12 +55,14 @@ public class TopDownCharacterMover : MonoBehaviour
         {
             time -= Time.deltaTime;
             Dash(moveDir);
-            am.Play("Dash");
+            // Once a dash, as the trail shows.
+            if (!trail.activeSelf) { am.Play("Dash"); }
             trail.SetActive(true);
             // Every dashing frame resets the cooldown, so it counts down only once dashing stops.
             dashCoolDownTime = DashCooldown;
         }
-        if(Input.GetMouseButtonUp(1))
+        // Also runs each cooldown frame, so the dash returns when it ends.
+        if(Input.GetMouseButtonUp(1) || startCooldown)
         {
             canDash = false;
             startCooldown = true;
@@ -73,7 +75,7 @@ public class TopDownCharacterMover : MonoBehaviour
                 Debug.Log(canDash + "canDash2");
             }
         }
-        // The countdown runs every frame after release, but is reset only on another release.
+        // The countdown runs every frame after release.
         if(startCooldown)
         {
             dashCoolDownTime -= Time.deltaTime;

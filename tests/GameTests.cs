@@ -118,20 +118,20 @@ public class GameTests
     }
 
     [Fact]
-    public void DashRunsOutAndComesBackOnAReleaseAfterTheCooldown()
+    public void DashRunsOutAndComesBackAfterTheCooldown()
     {
         Run(30, W);
         Assert.Equal(0.4f, Moved(W, Mouse1), 3);
         Assert.True(Shown("Trail") && Sound("Dash").isPlaying);
+        Sound("Dash").isPlaying = false;
         Run(30, W, Mouse1);
         Assert.Equal(0.1f, Moved(W, Mouse1), 3);
         Run(1, W);
-        Assert.False(Shown("Trail"));
+        Assert.False(Shown("Trail") || Sound("Dash").isPlaying);
         Assert.Equal(0.1f, Moved(W, Mouse1), 3);
         Run(60, W);
-        Assert.Equal(0.1f, Moved(W, Mouse1), 3);
-        Run(1, W);
         Assert.Equal(0.4f, Moved(W, Mouse1), 3);
+        Assert.True(Sound("Dash").isPlaying);
     }
 
     [Fact]
