@@ -12,9 +12,9 @@ public class InputHandler : MonoBehaviour
     {
         // GetAxis is smoothed, so values ramp between -1 and 1 and do not jump.
         float horizontalInput = Input.GetAxis("Horizontal");
-        float Verticalinput = Input.GetAxis("Vertical");
+        float verticalInput = Input.GetAxis("Vertical");
 
-        InputVector = new Vector2(horizontalInput, Verticalinput);
+        InputVector = new Vector2(horizontalInput, verticalInput);
         MousePosition = Input.mousePosition;
     }
 }
