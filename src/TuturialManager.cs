@@ -12,13 +12,13 @@ public class TuturialManager : MonoBehaviour
     void Start()
     {
         tutrialText.SetActive(true);
-        StartCoroutine(ShowText());
+        StartCoroutine(HideText());
     }
 
     /// <summary>
     /// Hides the tutorial text after time seconds of scaled time.
     /// </summary>
-    private IEnumerator ShowText()
+    private IEnumerator HideText()
     {
         yield return new WaitForSeconds(time);
         tutrialText.SetActive(false);
