@@ -22,7 +22,7 @@ public class TopDownCharacterMover : MonoBehaviour
 
     AudioManager am;
 
-    float time;
+    float dashTimeLeft;
     float dashCoolDownTime;
     bool startCooldown;
     private void Awake()
@@ -30,8 +30,8 @@ public class TopDownCharacterMover : MonoBehaviour
         _input = GetComponent<InputHandler>();
 
         am = GameObject.Find("AM").GetComponent<AudioManager>();
-        // time is the dash time left and refills to DashTime after the cooldown ends.
-        time = DashTime;
+        // dashTimeLeft refills to DashTime after the cooldown ends.
+        dashTimeLeft = DashTime;
         trail.SetActive(false);
     }
 
@@ -51,9 +51,9 @@ public class TopDownCharacterMover : MonoBehaviour
             RotateFromMouseVector();
         }
         // A dash lasts only while the right button is held and dash time remains.
-        if (Input.GetMouseButton(1) && canDash && time >= 0)
+        if (Input.GetMouseButton(1) && canDash && dashTimeLeft >= 0)
         {
-            time -= Time.deltaTime;
+            dashTimeLeft -= Time.deltaTime;
             Dash(moveDir);
             // Once a dash, as the trail shows.
             if (!trail.activeSelf) { am.Play("Dash"); }
@@ -69,7 +69,7 @@ public class TopDownCharacterMover : MonoBehaviour
             trail.SetActive(false);
             if (dashCoolDownTime <= 0)
             {
-                time = DashTime;
+                dashTimeLeft = DashTime;
                 canDash = true;
                 startCooldown = false;
                 Debug.Log(canDash + "canDash2");
