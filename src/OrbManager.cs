@@ -71,10 +71,7 @@ public class OrbManager : MonoBehaviour
 
     private void Update()
     {
-        // Only the F check is guarded by this if, since the if has no braces.
-        if(playerInside)
-
-        if(Input.GetKeyDown(KeyCode.F))
+        if(playerInside && Input.GetKeyDown(KeyCode.F))
         {
             if (isMana)
             {
